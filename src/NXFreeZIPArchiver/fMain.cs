@@ -385,7 +385,7 @@ namespace NXFreeZIPArchiver
         private void NXDecompress()
         {
             SetLblType("UNPACKING...");
-            ZipFile ZIPFile = ZipFile.Read(FileName + ".tmp", Encoding.GetEncoding(866));
+            ZipFile ZIPFile = ZipFile.Read(FileName + ".tmp", new ReadOptions { Encoding = Encoding.GetEncoding(866) });
             ZIPFile.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(NXOnExtract);
             _entriesToZip = ZIPFile.Entries.Count;
             _saveCanceled = false;
@@ -394,7 +394,7 @@ namespace NXFreeZIPArchiver
             {
                 ZIPFile.ExtractAll(Path.GetDirectoryName(FileName + ".tmp"), ExtractExistingFileAction.InvokeExtractProgressEvent);
                 ZIPFile.Dispose();
-                if (File.Exists(FileName))
+                if (!_saveCanceled && File.Exists(FileName))
                     File.Delete(FileName);
             }
             catch (ZipException aEx1)
@@ -496,7 +496,7 @@ namespace NXFreeZIPArchiver
                             _overwriteAsked = true;
                             _overwrite = rs == DialogResult.Yes;
                             if (rs == DialogResult.Cancel)
-                                e.Cancel = true;
+                                _saveCanceled = true;
                         }
                         e.CurrentEntry.ExtractExistingFile = _overwrite ? ExtractExistingFileAction.OverwriteSilently : ExtractExistingFileAction.DoNotOverwrite;
                         break;
