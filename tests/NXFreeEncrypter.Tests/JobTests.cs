@@ -57,6 +57,7 @@ namespace NXFreeEncrypter.Tests
                 form.BeginInvoke(new MethodInvoker(((Button)form.Controls["btnOK"]).PerformClick));
             };
             form.Shown += (s, e) => timer.Start();
+            // Under Mono a finished run leaves messages that end the next Run at once; DoEvents takes them first.
             Application.DoEvents();
             Application.Run(form);
             timer.Dispose();
