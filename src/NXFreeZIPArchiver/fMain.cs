@@ -193,8 +193,8 @@ namespace NXFreeZIPArchiver
                 // Дешифровка.
                 NXDecrypt();
 
-                // Если не дешифровали
-                if (_saveCanceled)
+                // Если не дешифровали из-за неверного пароля
+                if (_saveCanceled && !isStarted)
                     canCloseForm = false;
 
                 // Если дешифровали, то распаковка
@@ -252,6 +252,7 @@ namespace NXFreeZIPArchiver
                 nFileName = dir + (index > 0 ? " [" + index.ToString() + "]" : "") + ".nxep";
             }
 
+            FileStream fsEncrypt = null;
             try
             {
                 Rijndael rijAlg = new RijndaelManaged();
@@ -261,7 +262,7 @@ namespace NXFreeZIPArchiver
 
                 ICryptoTransform encryptor = rijAlg.CreateEncryptor();
 
-                FileStream fsEncrypt = new FileStream(nFileName, FileMode.Create);
+                fsEncrypt = new FileStream(nFileName, FileMode.Create);
 
                 CryptoStream csEncrypt = new CryptoStream(fsEncrypt, encryptor, CryptoStreamMode.Write);
 
@@ -295,8 +296,15 @@ namespace NXFreeZIPArchiver
                         File.Delete(FileName);
                 }
             }
-            catch
+            catch (Exception aEx1)
             {
+                // Недописанный файл .nxep удаляем
+                if ((fsEncrypt != null) && fsEncrypt.CanWrite)
+                {
+                    fsEncrypt.Close();
+                    File.Delete(nFileName);
+                }
+                MessageBox.Show("Encrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
         private void NXDecrypt()
@@ -367,6 +375,11 @@ namespace NXFreeZIPArchiver
                 CanClose = true;
                 IncorrectPassword();
             }
+            catch (Exception aEx1)
+            {
+                _saveCanceled = true;
+                MessageBox.Show("Decrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
         }
 
         private delegate void SaveIncorrectPassword();
@@ -385,13 +398,14 @@ namespace NXFreeZIPArchiver
         private void NXDecompress()
         {
             SetLblType("UNPACKING...");
-            ZipFile ZIPFile = ZipFile.Read(FileName + ".tmp", new ReadOptions { Encoding = Encoding.GetEncoding(866) });
-            ZIPFile.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(NXOnExtract);
-            _entriesToZip = ZIPFile.Entries.Count;
-            _saveCanceled = false;
-            _nFilesCompleted = 0;
+            ZipFile ZIPFile = null;
             try
             {
+                ZIPFile = ZipFile.Read(FileName + ".tmp", new ReadOptions { Encoding = Encoding.GetEncoding(866) });
+                ZIPFile.ExtractProgress += new EventHandler<ExtractProgressEventArgs>(NXOnExtract);
+                _entriesToZip = ZIPFile.Entries.Count;
+                _saveCanceled = false;
+                _nFilesCompleted = 0;
                 ZIPFile.ExtractAll(Path.GetDirectoryName(FileName + ".tmp"), ExtractExistingFileAction.InvokeExtractProgressEvent);
                 ZIPFile.Dispose();
                 if (!_saveCanceled && File.Exists(FileName))
@@ -399,6 +413,8 @@ namespace NXFreeZIPArchiver
             }
             catch (ZipException aEx1)
             {
+                if (ZIPFile != null)
+                    ZIPFile.Dispose();
                 MessageBox.Show("Decrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }

@@ -13,6 +13,7 @@ namespace NXFreeEncrypter.Tests
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly List<string> boxes = new List<string>();
+        private bool exitWhileWorking;
 
         public JobTests()
         {
@@ -26,6 +27,7 @@ namespace NXFreeEncrypter.Tests
 
         // Starts the program on path as Program.Main does and types each password when the window asks for one;
         // a message box is noted and answered with the button named by answer; with no password left, the user presses Esc.
+        // With exitWhileWorking set, the user clicks X once while the job runs.
         private void Run(string path, string answer, params string[] passwords)
         {
             fMain form = new fMain(path);
@@ -45,7 +47,13 @@ namespace NXFreeEncrypter.Tests
                     }
                 Control txtPassword = form.Controls["txtPassword"];
                 if (!txtPassword.Visible)
+                {
+                    if (exitWhileWorking)
+                        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(form.Controls["butExit"], new object[] { new LinkLabelLinkClickedEventArgs(null) });
+                    exitWhileWorking = false;
                     return;
+                }
                 // Mono's SendKeys does not reach the window under Xvfb: the key goes in as the text box raises it.
                 if (next.Count == 0)
                 {
@@ -57,6 +65,7 @@ namespace NXFreeEncrypter.Tests
                 form.BeginInvoke(new MethodInvoker(((Button)form.Controls["btnOK"]).PerformClick));
             };
             form.Shown += (s, e) => timer.Start();
+            form.FormClosed += (s, e) => timer.Stop();
             // Under Mono a finished run leaves messages that end the next Run at once; DoEvents takes them first.
             Application.DoEvents();
             Application.Run(form);
@@ -74,6 +83,11 @@ namespace NXFreeEncrypter.Tests
         public void EncryptFile_WritesNxepInItsPlace_AndNumbersATakenName()
         {
             string file = Write("a.txt", "hello");
+            using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                Run(file, "OK", "secret");
+            Assert.StartsWith("Encrypting stopped:", boxes[0]);
+            Assert.Equal(new[] { file }, Directory.GetFileSystemEntries(dir));
+
             Run(file, "OK", "secret");
             byte[] nxep = File.ReadAllBytes(Path.Combine(dir, "a.nxep"));
             Assert.False(nxep[0] == 'P' && nxep[1] == 'K');
@@ -101,6 +115,23 @@ namespace NXFreeEncrypter.Tests
             Assert.Equal("one", File.ReadAllText(Path.Combine(folder, "one.txt")));
             Assert.Equal("two", File.ReadAllText(Path.Combine(folder, "sub", "two.txt")));
             Assert.False(File.Exists(nxep));
+            Assert.False(File.Exists(nxep + ".tmp"));
+        }
+
+        [Fact]
+        public void DamagedNxep_IsReported_AndKept()
+        {
+            string file = Write("g.txt", "content");
+            string nxep = Path.Combine(dir, "g.nxep");
+            Run(file, "OK", "pw");
+            // All but its last two blocks damaged: the padding still passes, but the archive can't be read.
+            byte[] data = File.ReadAllBytes(nxep);
+            Array.Clear(data, 0, data.Length - 32);
+            File.WriteAllBytes(nxep, data);
+
+            Run(nxep, "OK", "pw");
+            Assert.StartsWith("Decrypting stopped:", boxes[0]);
+            Assert.True(File.Exists(nxep));
             Assert.False(File.Exists(nxep + ".tmp"));
         }
 
@@ -161,11 +192,19 @@ namespace NXFreeEncrypter.Tests
         }
 
         [Fact]
-        public void Escape_EndsTheRun_AndLeavesTheFile()
+        public void Exit_EndsTheRun_AndKeepsTheFiles()
         {
             string file = Write("f.txt", "content");
             Run(file, "OK");
             Assert.Equal(new[] { file }, Directory.GetFileSystemEntries(dir));
+
+            // X while a big .nxep is decrypted: the decryption is dropped and the program ends.
+            string nxep = Path.Combine(dir, "f.nxep");
+            File.WriteAllBytes(file, new byte[16 << 20]);
+            Run(file, "OK", "pw");
+            exitWhileWorking = true;
+            Run(nxep, "OK", "pw");
+            Assert.Equal(new[] { nxep }, Directory.GetFileSystemEntries(dir));
         }
     }
 }
