@@ -101,7 +101,7 @@ namespace NXFreeZIPArchiver
             this.btnMinimize.Name = "btnMinimize";
             this.btnMinimize.TabStop = true;
             this.btnMinimize.VisitedLinkColor = System.Drawing.Color.LightGray;
-            this.btnMinimize.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.btnMinimize.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.btnMinimize_LinkClicked);
             // 
             // TrayIcon
             // 
@@ -121,7 +121,7 @@ namespace NXFreeZIPArchiver
             resources.ApplyResources(this.btnOK, "btnOK");
             this.btnOK.Name = "btnOK";
             this.btnOK.UseVisualStyleBackColor = true;
-            this.btnOK.Click += new System.EventHandler(this.btnClose_Click);
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // fMain
             // 

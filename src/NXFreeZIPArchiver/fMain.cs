@@ -550,7 +550,7 @@ namespace NXFreeZIPArchiver
         }
         #endregion
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void btnMinimize_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Hide();
             TrayIcon.ShowBalloonTip(3000);
@@ -569,7 +569,7 @@ namespace NXFreeZIPArchiver
             Show();
         }
 
-        private void btnClose_Click(object sender, EventArgs e)
+        private void btnOK_Click(object sender, EventArgs e)
         {
             if (txtPassword.Text.Length > 0)
             {
@@ -588,7 +588,7 @@ namespace NXFreeZIPArchiver
         {
             switch (e.KeyCode) {
             case System.Windows.Forms.Keys.Return:
-                btnClose_Click(sender, null);
+                btnOK_Click(sender, null);
                 break;
             case System.Windows.Forms.Keys.Escape:
                 butExit_LinkClicked(sender, null);
