@@ -61,25 +61,24 @@ namespace NXFreeZIPArchiver
             HEBrush = new LinearGradientBrush(new Point(0, 0), new Point(0, HeaderHeight), Color.FromArgb(192, 96, 96), Color.FromArgb(128, 64, 64));
             BGBrush = new LinearGradientBrush(new Point(0, HeaderHeight), new Point(0, this.Size.Height), Color.FromArgb(96, 48, 48), Color.FromArgb(24, 12, 12));
 
-            int hhh = HeaderHeight;
             int rcr = RectangleCornerRadius;
             int rcd = rcr * 2;
 
             int w = this.Size.Width;
             int h = this.Size.Height;
             figHeader = new GraphicsPath();
-            figHeader.AddLine(0, hhh, 0, rcr);
+            figHeader.AddLine(0, HeaderHeight, 0, rcr);
             figHeader.AddArc(0, 0, rcd, rcd, 180, 90);
             figHeader.AddLine(rcr, 0, w - rcr, 0);
             figHeader.AddArc(w - rcd, 0, rcd, rcd, 270, 90);
-            figHeader.AddLine(w, rcr, w, hhh);
+            figHeader.AddLine(w, rcr, w, HeaderHeight);
 
             figBody = new GraphicsPath();
-            figBody.AddLine(0, hhh, 0, h - rcr);
+            figBody.AddLine(0, HeaderHeight, 0, h - rcr);
             figBody.AddArc(0, h - rcd, rcd, rcd, 90, 90);
             figBody.AddLine(rcr, h, w - rcr, h);
             figBody.AddArc(w - rcd, h - rcd, rcd, rcd, 0, 90);
-            figBody.AddLine(w, h - rcr, w, hhh);
+            figBody.AddLine(w, h - rcr, w, HeaderHeight);
 
             TitleFont = new Font("Verdana", 12);
         }
