@@ -295,7 +295,7 @@ namespace NXFreeZIPArchiver
                         File.Delete(FileName);
                 }
             }
-            catch (Exception aEx1)
+            catch (Exception aEx)
             {
                 // Недописанный файл .nxep удаляем
                 if ((fsEncrypt != null) && fsEncrypt.CanWrite)
@@ -303,7 +303,7 @@ namespace NXFreeZIPArchiver
                     fsEncrypt.Close();
                     File.Delete(nFileName);
                 }
-                MessageBox.Show("Encrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Encrypting stopped:\r\n" + aEx.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
         private void NXDecrypt()
@@ -374,10 +374,10 @@ namespace NXFreeZIPArchiver
                 CanClose = true;
                 IncorrectPassword();
             }
-            catch (Exception aEx1)
+            catch (Exception aEx)
             {
                 _saveCanceled = true;
-                MessageBox.Show("Decrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Decrypting stopped:\r\n" + aEx.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -410,11 +410,11 @@ namespace NXFreeZIPArchiver
                 if (!_saveCanceled && File.Exists(FileName))
                     File.Delete(FileName);
             }
-            catch (ZipException aEx1)
+            catch (ZipException aEx)
             {
                 if (ZIPFile != null)
                     ZIPFile.Dispose();
-                MessageBox.Show("Decrypting stopped:\r\n" + aEx1.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Decrypting stopped:\r\n" + aEx.Message, "TELLETRA Free Encrypter", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
